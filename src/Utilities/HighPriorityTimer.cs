@@ -21,7 +21,7 @@ namespace Intel.Utilities
                 Thread.Sleep(TimeSpan.FromMilliseconds(this.Interval));
 
                 //notify the callee about the timeout
-                if (Elapsed != null)
+                if (state.m_KeepRunning && Elapsed != null)
                 {
                     Elapsed(this, DateTime.Now);
                 }

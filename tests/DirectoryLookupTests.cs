@@ -1,0 +1,20 @@
+using System;
+using System.IO;
+using Intel.Utilities;
+using Xunit;
+
+namespace Intel.Utilities.Tests
+{
+    public class DirectoryLookupTests
+    {
+        [Fact]
+        public void ApplicationDirectoryIsCreatedUnderCommonApplicationData()
+        {
+            string expected = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Intel", "Extreme Tuning Utility");
+
+            Assert.Equal(expected, DirectoryLookup.ApplicationDirectory());
+            Assert.True(Directory.Exists(expected));
+            Assert.Equal(expected, DirectoryLookup.ApplicationDirectory());
+        }
+    }
+}

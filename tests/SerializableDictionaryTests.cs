@@ -1,0 +1,80 @@
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Xml.Serialization;
+using Intel.Utilities;
+using Xunit;
+
+namespace Intel.Utilities.Tests
+{
+    public class SerializableDictionaryTests
+    {
+        private static T XmlRoundTrip<T>(T dict)
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(T));
+            StringWriter writer = new StringWriter();
+            serializer.Serialize(writer, dict);
+            return (T)serializer.Deserialize(new StringReader(writer.ToString()));
+        }
+
+        private static T BinaryRoundTrip<T>(T dict)
+        {
+            BinaryFormatter formatter = new BinaryFormatter();
+            MemoryStream stream = new MemoryStream();
+            formatter.Serialize(stream, dict);
+            stream.Position = 0;
+            return (T)formatter.Deserialize(stream);
+        }
+
+        private static SerializableDictionary<string, object> Mixed()
+        {
+            SerializableDictionary<string, object> dict = new SerializableDictionary<string, object>();
+            dict.Add("int", 42);
+            dict.Add("string", "text");
+            dict.Add("double", 2.5);
+            return dict;
+        }
+
+        [Fact]
+        public void XmlRoundTripKeepsEachValueWithItsType()
+        {
+            SerializableDictionary<string, object> back = XmlRoundTrip(Mixed());
+
+            Assert.Equal(Mixed(), back);
+            Assert.IsType<int>(back["int"]);
+            Assert.IsType<double>(back["double"]);
+            Assert.Empty(XmlRoundTrip(new SerializableDictionary<string, object>()));
+        }
+
+        [Fact]
+        public void BinaryRoundTripKeepsEachValueWithItsType()
+        {
+            SerializableDictionary<string, object> back = BinaryRoundTrip(Mixed());
+
+            Assert.Equal(Mixed(), back);
+            Assert.IsType<int>(back["int"]);
+        }
+
+        [Fact]
+        public void ClassValuesKeepNullThroughXmlAndBinary()
+        {
+            SerializableDictionaryTValueClass<int, string> dict = new SerializableDictionaryTValueClass<int, string>();
+            dict.Add(1, "one");
+            dict.Add(2, null);
+            dict.Add(3, "three");
+
+            Assert.Equal(dict, XmlRoundTrip(dict));
+            Assert.Equal(dict, BinaryRoundTrip(dict));
+        }
+
+        [Fact]
+        public void NullableValuesKeepNullThroughXmlAndBinary()
+        {
+            SerializableDictionaryNullableValue<string, int> dict = new SerializableDictionaryNullableValue<string, int>();
+            dict.Add("set", 7);
+            dict.Add("unset", null);
+
+            Assert.Equal(dict, XmlRoundTrip(dict));
+            Assert.Equal(dict, BinaryRoundTrip(dict));
+        }
+    }
+}
