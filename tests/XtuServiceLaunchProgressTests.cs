@@ -11,8 +11,13 @@ namespace Intel.Utilities.Tests
     {
         public XtuServiceLaunchProgressTests()
         {
-            // Mono writes the event log to files under this folder.
-            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(Path.GetTempPath(), "Intel.Utilities.Tests.EventLog"));
+            // Mono writes the event log to files under this folder, emptied for each test.
+            string event_log = Path.Combine(Path.GetTempPath(), "Intel.Utilities.Tests.EventLog");
+            if (Directory.Exists(event_log))
+            {
+                Directory.Delete(event_log, true);
+            }
+            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + event_log);
         }
 
         [Fact]
@@ -48,9 +53,9 @@ namespace Intel.Utilities.Tests
 
             using (EventLog log = new EventLog("Application"))
             {
-                EventLogEntry last = log.Entries.Cast<EventLogEntry>().Last();
-                Assert.Equal(EventLogEntryType.Warning, last.EntryType);
-                Assert.Contains("No data for index=6", last.Message);
+                EventLogEntry logged = Assert.Single(log.Entries.Cast<EventLogEntry>());
+                Assert.Equal(EventLogEntryType.Warning, logged.EntryType);
+                Assert.Contains("No data for index=6", logged.Message);
             }
         }
     }
