@@ -16,11 +16,11 @@ namespace Intel.Utilities.Tests
             return (T)serializer.Deserialize(new StringReader(writer.ToString()));
         }
 
-        private static T BinaryRoundTrip<T>(T dict)
+        internal static T BinaryRoundTrip<T>(T graph)
         {
             BinaryFormatter formatter = new BinaryFormatter();
             MemoryStream stream = new MemoryStream();
-            formatter.Serialize(stream, dict);
+            formatter.Serialize(stream, graph);
             stream.Position = 0;
             return (T)formatter.Deserialize(stream);
         }

@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using Intel.Utilities;
 using Xunit;
 
@@ -27,12 +25,8 @@ namespace Intel.Utilities.Tests
         public void BinaryRoundTripGivesTheSamePair()
         {
             ValueTypePair pair = new ValueTypePair { Type = typeof(double), Value = 1.25 };
-            BinaryFormatter formatter = new BinaryFormatter();
-            MemoryStream stream = new MemoryStream();
-            formatter.Serialize(stream, pair);
-            stream.Position = 0;
 
-            ValueTypePair back = (ValueTypePair)formatter.Deserialize(stream);
+            ValueTypePair back = SerializableDictionaryTests.BinaryRoundTrip(pair);
 
             Assert.True(PairEquals(pair, back));
             Assert.IsType<double>(back.Value);
