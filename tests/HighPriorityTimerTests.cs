@@ -25,7 +25,7 @@ namespace Intel.Utilities.Tests
         }
 
         [Fact]
-        public void FiresOnceWithoutAutoReset()
+        public void FiresOnceWithoutAutoResetAndAgainWhenReenabled()
         {
             int count = 0;
             using (HighPriorityTimer timer = new HighPriorityTimer { Interval = 30, AutoReset = false })
@@ -36,6 +36,11 @@ namespace Intel.Utilities.Tests
 
                 Assert.Equal(1, count);
                 Assert.False(timer.Enabled);
+
+                timer.Enabled = true;
+                Thread.Sleep(250);
+
+                Assert.Equal(2, count);
             }
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
@@ -52,6 +53,26 @@ namespace Intel.Utilities.Tests
 
             Assert.Equal(Mixed(), back);
             Assert.IsType<int>(back["int"]);
+        }
+
+        public class Recorder
+        {
+            public static int Made;
+            public Recorder() { Made++; }
+        }
+
+        [Fact]
+        public void XmlRefusesAValueTypeThatIsNotTValueBeforeMakingIt()
+        {
+            SerializableDictionary<string, object> dict = new SerializableDictionary<string, object>();
+            dict.Add("key", new Recorder());
+            StringWriter xml = new StringWriter();
+            new XmlSerializer(typeof(SerializableDictionary<string, object>)).Serialize(xml, dict);
+            Recorder.Made = 0;
+            XmlSerializer serializer = new XmlSerializer(typeof(SerializableDictionary<string, string>));
+
+            Assert.Throws<InvalidOperationException>(() => serializer.Deserialize(new StringReader(xml.ToString())));
+            Assert.Equal(0, Recorder.Made);
         }
 
         [Fact]

@@ -60,7 +60,7 @@ namespace Intel.Utilities
                         m_LoopState.m_KeepRunning = false;
                         m_LoopState = null;
                     }
-                    else if (value == true && m_LoopState == null)
+                    else if (value == true && (m_LoopState == null || m_LoopState.m_KeepRunning == false))
                     {
                         //fire the thread
                         m_LoopState = new _TimerLoopState();

@@ -41,6 +41,8 @@ namespace Intel.Utilities
                 reader.ReadStartElement("Key.Type");
                 string key_type_name = (string)type_serializer.Deserialize(reader);
                 Type key_type = System.Type.GetType(key_type_name);
+                if (!typeof(TKey).IsAssignableFrom(key_type))
+                    throw new InvalidCastException(key_type_name);
                 reader.ReadEndElement();
                 XmlSerializer key_serializer = new XmlSerializer(key_type);
                 reader.ReadStartElement("Key");
@@ -60,6 +62,8 @@ namespace Intel.Utilities
                     if (value_type_name != null)
                     {
                         Type value_type = System.Type.GetType(value_type_name);
+                        if (!typeof(TValue).IsAssignableFrom(value_type))
+                            throw new InvalidCastException(value_type_name);
                         reader.ReadEndElement();
                         XmlSerializer value_serializer = new XmlSerializer(value_type);
                         reader.ReadStartElement("Value");
