@@ -99,8 +99,8 @@ namespace Intel.Utilities
                 // if valueObj is non-null
                 if (valueObj != null)
                 {
-                    TValue value_TYPE = this[key];
-                    Type value_type = value_TYPE.GetType();
+                    TValue value = this[key];
+                    Type value_type = value.GetType();
 
                     writer.WriteStartElement("Value.Type");
 
@@ -109,7 +109,7 @@ namespace Intel.Utilities
                     writer.WriteEndElement();
                     XmlSerializer value_serializer = new XmlSerializer(value_type);
                     writer.WriteStartElement("Value");
-                    value_serializer.Serialize(writer, value_TYPE);
+                    value_serializer.Serialize(writer, value);
                     writer.WriteEndElement();
                 }
                 else
