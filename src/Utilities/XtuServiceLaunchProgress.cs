@@ -86,7 +86,7 @@ namespace Intel.Utilities
         // Read the last progress information from the registry. Return null if nothing there (or error reading).
         static public ProgressInfo GetProgressInfo()
         {
-            ProgressInfo x = null;
+            ProgressInfo progress_info = null;
             lock (TheLock)
             {
                 if (TheRK == null)
@@ -159,7 +159,7 @@ namespace Intel.Utilities
 
                     if (init_task_name != null)
                     {
-                        x = new ProgressInfo(init_task_name, min_progress, max_progress, time_interval, new DateTime(ts));
+                        progress_info = new ProgressInfo(init_task_name, min_progress, max_progress, time_interval, new DateTime(ts));
                     }
                     if (min_progress >= 100)
                     {
@@ -169,7 +169,7 @@ namespace Intel.Utilities
                     }
                 }
             }
-            return x;
+            return progress_info;
         }
 
         static public void UpdateProgressInfo(bool start_at_zero)
