@@ -33,8 +33,6 @@ namespace Intel.Utilities.WMI
         /// <returns></returns>
         public byte[] GetRawSmbiosData()
         {
-            byte[] bytesToReturn = null;
-
             object retValFromWMI = null;
 
             ConnectionOptions connOpt = new ConnectionOptions();
@@ -54,9 +52,7 @@ namespace Intel.Utilities.WMI
                 retValFromWMI = result[m_PropertyInOutput];
             }
 
-            bytesToReturn = retValFromWMI as byte[];
-
-            return bytesToReturn;
+            return retValFromWMI as byte[];
 
         }
     }
